@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class ExplodeIfHookedTargetController : TargetController 
+{
+	private void Awake()
+	{
+		myType = HookTargetType.ExplosiveArmedByHook;
+	}
+
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (!enabled) return;
+        PlayerController player = col.gameObject.GetComponent<PlayerController>();
+
+        // Explodes only when this is the player's current target. While disarmTime runs, the
+        // player just lets go and the target stays.
+        if (player.Target != null && player.Target.gameObject == gameObject)
+        {
+			player.UnHook();
+		
+			if (player.disarmTime == 0)
+			{
+				SoundManager.ExplodeSound.Play();
+				
+				// The theme's clip is overridden only on a newly created effect. Reused pooled
+				// effects keep their earlier override.
+				bool generateClip = ObjectPoolManager.PoolIsEmpty(EnvironmentManager.instance.explosiveDeathPrefab);
+				
+				GameObject explode = ObjectPoolManager.CreatePooled(EnvironmentManager.instance.explosiveDeathPrefab,
+				                                                    transform.position, Quaternion.identity);
+				Animator anim = explode.GetComponent<Animator>();
+				
+				if (generateClip)
+				{
+					AnimatorOverrideController aoc = new AnimatorOverrideController();
+	            	aoc.runtimeAnimatorController = anim.runtimeAnimatorController;
+	            	aoc[aoc.clips[0].originalClip] = EnvironmentManager.Theme.explosiveDeathClip;
+	            	anim.runtimeAnimatorController = aoc;
+				}
+            	// The cause must be set before Alive = false, so the setter skips the fall respawn
+            	// and the fall summary.
+            	player.latestDeathCause = PlayerController.DeathCause.Explosion;
+            	player.Alive = false;
+            	anim.SetTrigger("Death");
+				
+				ObjectPoolManager.DestroyPooled(this.gameObject);
+			}
+        }
+    }
+
+}
