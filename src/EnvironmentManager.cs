@@ -291,7 +291,7 @@ public class EnvironmentManager : MonoBehaviour {
 			instance.intraTargetMinDist = 0;
 			foreach(Sprite sprite in Theme.targetSprites)
 			{
-				float potentialIntraTargetMinDist = Theme.SpriteColliders[sprite].radius * instance.settings.globalScale*ratio;
+				float potentialIntraTargetMinDist = ((CircleCollider2D)Theme.SpriteColliders[sprite]).radius * instance.settings.globalScale*ratio;
 				if(potentialIntraTargetMinDist*2.1f > instance.intraTargetMinDist)
 				{
 					instance.intraTargetMinDist = potentialIntraTargetMinDist*2.1f;
@@ -1306,13 +1306,13 @@ public class EnvironmentManager : MonoBehaviour {
 		currentMenu = nextMenu;
 	}
 
+	public static string ntpServer = "time.windows.com";
 	/// <summary>
 	/// Blocking network call, so calling it from a frame update stalls the game until the reply or
 	/// the timeout.
 	/// </summary>
 	public static DateTime GetNetworkTime()
 	{
-		const string ntpServer = "time.windows.com";
 		byte[] ntpData = new byte[48];
 		ntpData[0] = 0x1B; // LI = 0, VN = 3, Mode = 3 (client)
 

@@ -323,9 +323,9 @@ public class PlayerController : MonoBehaviour
             
             rotationVector = Vector3.zero;
             rotationVector.z = angle_with_target;
-            angleDiff = angle_with_target - this.transform.GetChild(0).eulerAngles.z;
-			// The arm turns gradually only while it trails by more than 1 degree and has not yet
-			// faced the target. After that, and whenever the difference is small or negative, the
+            angleDiff = Mathf.Abs(Mathf.DeltaAngle(this.transform.GetChild(0).eulerAngles.z, angle_with_target));
+			// The arm turns gradually, either way, only while it is more than 1 degree off and has
+			// not yet faced the target. After that, and whenever the difference is small, the
 			// arm snaps to the angle every frame.
 			if (angleDiff>1f && !armController.amFacingTarget)
 			{

@@ -18,9 +18,9 @@ public class ProximityBoomTargetController : TargetController
 		{
 			SoundManager.ExplodeSound.Play();
 			
-			// The theme clip override is applied only when no active ExplosiveDeath is found in
-			// the scene.
-			bool generateClip = FindObjectOfType<ExplosiveDeath>() == null;
+			// The theme's clip is overridden only on a newly created effect. Reused pooled
+			// effects keep their earlier override.
+			bool generateClip = ObjectPoolManager.PoolIsEmpty(EnvironmentManager.instance.explosiveDeathPrefab);
 			
 			GameObject explode = ObjectPoolManager.CreatePooled(EnvironmentManager.instance.explosiveDeathPrefab, 
 				transform.position, Quaternion.identity);

@@ -1,0 +1,6 @@
+// Ad network stand-in: the base of the ad networks' messengers.
+using UnityEngine;
+
+public class LP_AdsMessager : MonoBehaviour
+{
+}
