@@ -50,7 +50,16 @@ public static class Program
 					break;
 				case "slide": Host.Slide(int.Parse(words[1]), Number(words[2])); break;
 				case "video": ApplifierImpactMobile.ReportVideoCompleted(words[1], words.Length > 2 && words[2] == "skipped"); continue;
-				case "time": Console.WriteLine(EnvironmentManager.GetNetworkTime().ToString("yyyy-MM-dd HH:mm:ss.fff")); continue;
+				case "time":
+					try
+					{
+						Console.WriteLine(EnvironmentManager.GetNetworkTime().ToString("yyyy-MM-dd HH:mm:ss.fff"));
+					}
+					catch (Exception e)
+					{
+						Console.WriteLine("time: " + e.Message);
+					}
+					continue;
 				case "show": Show(); continue;
 				default: Console.WriteLine("unknown command: " + line); continue;
 			}
