@@ -43,7 +43,7 @@ public abstract class GameTest : IDisposable
 	protected void Start(bool touch = false, bool dev = false)
 	{
 		GameScene.Load(touch, dev);
-		Wait(90);
+		Wait(150);
 		Host.TakeSounds();
 	}
 
@@ -69,6 +69,12 @@ public abstract class GameTest : IDisposable
 	protected static void Press(string label)
 	{
 		Host.Press(label);
+		Wait();
+	}
+
+	protected static void Press(int number)
+	{
+		Host.Press(number);
 		Wait();
 	}
 

@@ -266,23 +266,18 @@ public class JobTests : GameTest
 	{
 		Start();
 		FallToDeath();
-		Host.Press(3);
-		Wait();
-		Host.Press(4);
-		Wait();
+		Press(3);
+		Press(4);
 		Env.recModeEnabled = true;
-		Host.Press(2);
-		Wait();
-		Host.Press(1);
-		Wait();
+		Press(2);
+		Press(1);
 		Assert.Equal(new[] { "Show (no videos to show here)", "ShowSharingModal (no video to share here)", "PlayLastRecording (no video to play here)", "ResumeRecording", "StartRecording" }, Recorded(log.ToString()));
 		Assert.Equal(Menu.None, Env.CurrentMenu);
 		Assert.True(Player.Alive);
 		Assert.Equal(0, CameraY);
 		Env.recModeEnabled = false;
 		FallToDeath();
-		Host.Press(2);
-		Wait();
+		Press(2);
 		Assert.Equal(Menu.RecConfirm, Env.CurrentMenu);
 	}
 
