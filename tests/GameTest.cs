@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TargetController;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -19,9 +20,9 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		TargetController.perTypeStartZone = startZone.ToArray();
-		TargetController.perTypeLimitedSupply = supply.ToArray();
-		TargetController.perTypeBaseDensity = density.ToArray();
+		perTypeStartZone = startZone.ToArray();
+		perTypeLimitedSupply = supply.ToArray();
+		perTypeBaseDensity = density.ToArray();
 		EnvironmentManager.DifficultySettings.SavedDificulties = presets.Select(p => new EnvironmentManager.DifficultySettings((int)p[0], p[1], p[2], p[3], p[4], p[5], p[6], p[7])).ToArray();
 		PlayerPrefs.UseFile(null);
 		AudioListener.volume = 1;
@@ -69,6 +70,30 @@ public abstract class GameTest : IDisposable
 	protected static void Press(string label)
 	{
 		Host.Press(label);
+		Wait();
+	}
+
+	/// <summary>Starts with explosives on proximity in zone 0 already.</summary>
+	protected void StartWithMines()
+	{
+		perTypeStartZone[2] = 0;
+		perTypeBaseDensity[2] = 0.1f;
+		Start();
+	}
+
+	/// <summary>Hooks a target above, lets it pull, and pauses with P.</summary>
+	protected void HookAndPause()
+	{
+		Start();
+		Aim(HookTargetType.Basic, 0, 4);
+		Assert.True(WaitFor(() => Player.IsHooked, 30));
+		Wait(10);
+		Key(KeyCode.P);
+	}
+
+	protected static void Key(KeyCode key)
+	{
+		Host.Key(key);
 		Wait();
 	}
 

@@ -21,7 +21,7 @@ public class JobTests : GameTest
 		Assert.Equal(1000, PlayerPrefs.GetInt("BonusPoints"));
 		Assert.Equal(1, PlayerPrefs.GetFloat("SoundVolume"));
 		Assert.Equal(0.5f, Player.rigidbody2D.gravityScale);
-		Assert.Contains("music", Host.TakeSounds());
+		Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying);
 		Wait(598);
 		Assert.True(Env.howToHint.gameObject.activeSelf);
 		Wait(3);
@@ -105,9 +105,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void J06_TouchingAProximityExplosiveReleasesAndKills()
 	{
-		perTypeStartZone[2] = 0;
-		perTypeBaseDensity[2] = 0.1f;
-		Start();
+		StartWithMines();
 		Targets(HookTargetType.ExplosiveOnProximity)[0].transform.position = Player.transform.position + new Vector3(0, 1.5f, 0);
 		Aim(HookTargetType.Basic, 0, 4);
 		Assert.True(WaitFor(() => !Player.Alive));
@@ -148,12 +146,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void J08_APausedGameResumesOnTheNextTapWithTheStoredVelocity()
 	{
-		Start();
-		Aim(HookTargetType.Basic, 0, 4);
-		Assert.True(WaitFor(() => Player.IsHooked, 30));
-		Wait(10);
-		Host.Key(KeyCode.P);
-		Wait();
+		HookAndPause();
 		Vector3 position = Player.transform.position;
 		Wait(30);
 		Assert.Equal(Menu.Pause, Env.CurrentMenu);
@@ -174,8 +167,7 @@ public class JobTests : GameTest
 	{
 		Start();
 		Climb(5);
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Restart");
 		Assert.Equal(Menu.None, Env.CurrentMenu);
 		Assert.Equal(0, CameraY);
@@ -188,8 +180,7 @@ public class JobTests : GameTest
 	public void J10_OptionsCycleTheDifficultyAndToggleMenuAccessSoundAndRecording()
 	{
 		Start();
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Options");
 		foreach (int level in new[] { 1, 2, 0 })
 		{
@@ -220,8 +211,7 @@ public class JobTests : GameTest
 		Assert.Equal(4, EnvironmentManager.Settings.Difficulty.hookMaxForce);
 		TargetController pooled = Targets(HookTargetType.Basic)[0], live = Targets(HookTargetType.Basic)[1];
 		ObjectPoolManager.DestroyPooled(pooled.gameObject);
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Dev. Options");
 		Assert.Equal(Menu.DevOptions, Env.CurrentMenu);
 		Press("Targetting");
@@ -236,8 +226,7 @@ public class JobTests : GameTest
 		Press("Dev. Options");
 		Host.Slide(1, 5);
 		Wait();
-		Host.Key(KeyCode.Escape);
-		Wait();
+		Key(KeyCode.Escape);
 		Assert.Equal(Menu.Pause, Env.CurrentMenu);
 		Assert.Equal(5, PlayerPrefs.GetFloat("optimalPullDistance"));
 	}
@@ -246,8 +235,7 @@ public class JobTests : GameTest
 	public void J12_TheShopSellsEachBonusForAHundredPoints()
 	{
 		Start();
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Bonus Shop");
 		Press("Agility");
 		Press("Extra Life");
@@ -285,15 +273,13 @@ public class JobTests : GameTest
 	public void J14_RecordingFollowsRestartPauseResumeAndDeath()
 	{
 		Start();
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Options");
 		Press("Recording");
 		Press("Yes");
 		Press("Back");
 		Press("Restart");
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Resume");
 		FallToDeath();
 		string[] calls = Recorded(log.ToString());

@@ -70,8 +70,7 @@ public class RuleTests : GameTest
 		Start();
 		Aim(HookTargetType.LifeGiver, 0, 3);
 		Assert.True(WaitFor(() => Player.IsHooked, 30));
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Restart");
 		Assert.Empty(Targets(HookTargetType.LifeGiver));
 		Assert.Single(Targets(HookTargetType.BombDisarm));
@@ -81,9 +80,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void DisarmTimeTurnsEveryExplosionIntoARelease()
 	{
-		perTypeStartZone[2] = 0;
-		perTypeBaseDensity[2] = 0.1f;
-		Start();
+		StartWithMines();
 		Player.disarmTime = 30;
 		TargetController bomb = Aim(HookTargetType.ExplosiveArmedByHook, 0, 3);
 		Assert.True(WaitFor(() => Player.IsHooked, 30));
@@ -116,9 +113,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void ASecondProximityExplosionWhileTheFirstEffectIsActiveGetsTheThemesClip()
 	{
-		perTypeStartZone[2] = 0;
-		perTypeBaseDensity[2] = 0.1f;
-		Start();
+		StartWithMines();
 		Player.bonusLives = 2;
 		for (int lives = 1; lives >= 0; lives--)
 		{
@@ -134,16 +129,10 @@ public class RuleTests : GameTest
 	[Fact]
 	public void PausingTwiceKeepsTheVelocitySavedTheFirstTime()
 	{
-		Start();
-		Aim(HookTargetType.Basic, 0, 4);
-		Assert.True(WaitFor(() => Player.IsHooked, 30));
-		Wait(10);
-		Host.Key(KeyCode.P);
-		Wait();
+		HookAndPause();
 		Vector2 saved = Env.playerVelocity;
 		Press("Resume");
-		Host.Key(KeyCode.P);
-		Wait();
+		Key(KeyCode.P);
 		Press("Resume");
 		Click(new Vector3(-2.7f, CameraY, 0));
 		Assert.True(saved.y > 1);
@@ -154,11 +143,9 @@ public class RuleTests : GameTest
 	public void EscapePausesAndResumesAndTheMenuButtonShowsOnlyInButtonMode()
 	{
 		Start();
-		Host.Key(KeyCode.Escape);
-		Wait();
+		Key(KeyCode.Escape);
 		Assert.Equal(Menu.Pause, Env.CurrentMenu);
-		Host.Key(KeyCode.Escape);
-		Wait();
+		Key(KeyCode.Escape);
 		Assert.Equal(Menu.None, Env.CurrentMenu);
 		Press("Menu");
 		Assert.Equal(Menu.Pause, Env.CurrentMenu);

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		/// <summary>The active camera tagged MainCamera.</summary>
@@ -114,10 +113,10 @@ namespace UnityEngine
 		Dictionary<AnimationClip, AnimationClip> overrides = new Dictionary<AnimationClip, AnimationClip>();
 		public RuntimeAnimatorController runtimeAnimatorController;
 
-		/// <summary>Each clip of the base controller with its override, if any.</summary>
+		/// <summary>The clips of the base controller.</summary>
 		public AnimationClipPair[] clips
 		{
-			get { return Array.ConvertAll(runtimeAnimatorController.animationClips, c => new AnimationClipPair { originalClip = c, overrideClip = this[c] }); }
+			get { return Array.ConvertAll(runtimeAnimatorController.animationClips, c => new AnimationClipPair { originalClip = c }); }
 		}
 
 		public AnimationClip this[AnimationClip original]
@@ -134,7 +133,7 @@ namespace UnityEngine
 
 	public class AnimationClipPair
 	{
-		public AnimationClip originalClip, overrideClip;
+		public AnimationClip originalClip;
 	}
 
 	public class GUIText : Behaviour

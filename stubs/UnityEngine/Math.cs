@@ -128,10 +128,10 @@ namespace UnityEngine
 			return degrees >= 360 ? 0 : degrees;
 		}
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static float Angle(Quaternion a, Quaternion b)
+		static float Angle(Quaternion a, Quaternion b)
 		{
 			return (float)(Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1)) * 360 / Math.PI);
 		}
@@ -173,8 +173,8 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
-		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
+		internal static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
+		internal static float Clamp01(float value) { return Clamp(value, 0, 1); }
 
 		/// <summary>The shortest signed turn from current to target, in (-180, 180].</summary>
 		public static float DeltaAngle(float current, float target)

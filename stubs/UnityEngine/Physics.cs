@@ -76,7 +76,7 @@ namespace UnityEngine
 		}
 	}
 
-	public static class Physics2D
+	internal static class Physics2D
 	{
 		public const float gravity = 9.81f;
 		static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
