@@ -207,6 +207,7 @@ public class JobTests : GameTest
 	public void J11_DevOptionsSaveOnBackAndEscapeAndRescaleLiveAndPooledTargets()
 	{
 		PlayerPrefs.SetFloat("maxForce", 4);
+		PlayerPrefs.SetInt("MaxHeight", 42);
 		Start(dev: true);
 		Assert.Equal(4, EnvironmentManager.Settings.Difficulty.hookMaxForce);
 		TargetController pooled = Targets(HookTargetType.Basic)[0], live = Targets(HookTargetType.Basic)[1];
@@ -215,6 +216,8 @@ public class JobTests : GameTest
 		Press("Dev. Options");
 		Assert.Equal(Menu.DevOptions, Env.CurrentMenu);
 		Press("Targetting");
+		Press("Reset Score");
+		Assert.Equal(0, PlayerPrefs.GetInt("MaxHeight"));
 		Host.Slide(6, 1.5f);
 		Wait();
 		Press("Back");
