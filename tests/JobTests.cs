@@ -262,7 +262,7 @@ public class JobTests : GameTest
 		Env.recModeEnabled = true;
 		Press(2);
 		Press(1);
-		Assert.Equal(new[] { "Show (no videos to show here)", "ShowSharingModal (no video to share here)", "PlayLastRecording (no video to play here)", "ResumeRecording", "StartRecording" }, Recorded(log.ToString()));
+		Assert.Equal(new[] { "Show (no videos to show here)", "ShowSharingModal (no video to share here)", "PlayLastRecording (no video to play here)", "ResumeRecording (no recording is paused)", "StartRecording" }, Recorded(log.ToString()));
 		Assert.Equal(Menu.None, Env.CurrentMenu);
 		Assert.True(Player.Alive);
 		Assert.Equal(0, CameraY);

@@ -6,33 +6,33 @@ using System.Linq;
 
 public static class Everyplay
 {
-	public static bool IsRecording, IsPaused;
+	static bool recording, paused;
 	static Dictionary<string, object> metadata = new Dictionary<string, object>();
 
 	public static void StartRecording()
 	{
-		IsRecording = true;
-		IsPaused = false;
+		recording = true;
+		paused = false;
 		metadata = new Dictionary<string, object>();
 		Debug.Log("Everyplay: StartRecording");
 	}
 
 	public static void StopRecording()
 	{
-		IsRecording = IsPaused = false;
+		recording = paused = false;
 		Debug.Log("Everyplay: StopRecording" + string.Concat(metadata.Select(pair => " " + pair.Key + "=" + pair.Value)));
 	}
 
 	public static void PauseRecording()
 	{
-		IsPaused = IsRecording;
-		Debug.Log("Everyplay: PauseRecording");
+		paused = recording;
+		Debug.Log("Everyplay: PauseRecording" + (recording ? "" : " (no recording runs)"));
 	}
 
 	public static void ResumeRecording()
 	{
-		IsPaused = false;
-		Debug.Log("Everyplay: ResumeRecording");
+		Debug.Log("Everyplay: ResumeRecording" + (paused ? "" : " (no recording is paused)"));
+		paused = false;
 	}
 
 	public static void SetMetadata(string key, object value)
