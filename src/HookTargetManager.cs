@@ -49,10 +49,15 @@ public class HookTargetManager
 	public TargetController GetNearestHookController(Vector3 position)
 	{
 		TargetController nearest = null;
+		float nearestDistance = float.MaxValue;
 		foreach (TargetController target in targets)
 		{
-			if (nearest == null || Vector3.Distance(target.transform.position, position) < Vector3.Distance(nearest.transform.position, position))
+			float distance = Vector3.Distance(target.transform.position, position);
+			if (distance < nearestDistance)
+			{
 				nearest = target;
+				nearestDistance = distance;
+			}
 		}
 		return nearest;
 	}
