@@ -1156,9 +1156,7 @@ public class EnvironmentManager : MonoBehaviour {
 			gValue += texColors[i].g;
 			bValue += texColors[i].b;
 		}
-		// The averages are already in the 0..1 range, so casting them to byte makes every channel
-		// 0 and the alpha is 0 as well.
-		return new Color(((byte)(rValue/total)), ((byte)(gValue/total)), ((byte)(bValue/total)), 0);
+		return new Color(rValue/total, gValue/total, bValue/total, 1);
 	}
 
 	void IncentivizedAdQuestionGUI()
@@ -1322,13 +1320,19 @@ public class EnvironmentManager : MonoBehaviour {
 		IPEndPoint ipEndPoint = new IPEndPoint(addresses[0], 123);
 		Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
-		socket.Connect(ipEndPoint);
-		// The timeout is set before Send and Receive so a server that never replies makes Receive
-		// throw after 3 seconds instead of blocking forever.
-		socket.ReceiveTimeout = 3000; // 3 second receive timeout
-		socket.Send(ntpData);
-		socket.Receive(ntpData);
-		socket.Close();
+		try
+		{
+			socket.Connect(ipEndPoint);
+			// The timeout is set before Send and Receive so a server that never replies makes Receive
+			// throw after 3 seconds instead of blocking forever.
+			socket.ReceiveTimeout = 3000; // 3 second receive timeout
+			socket.Send(ntpData);
+			socket.Receive(ntpData);
+		}
+		finally
+		{
+			socket.Close();
+		}
 
 		const int serverReplyTime = 40;
 		// The server's transmit timestamp sits at byte 40 of the 48-byte reply: 4 bytes of whole

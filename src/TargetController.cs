@@ -121,7 +121,7 @@ public class TargetController : MonoBehaviour
 		aTor = GetComponent<Animator>();
 		
 		// Sprite and collider radius come from the theme for this type. The radius is copied from
-		// the reference collider stored for that sprite.
+		// the reference collider stored for that sprite, if the theme has one.
 		Sprite intendedSprite = EnvironmentManager.Theme.targetSprites[(int)myType];
 		
         if ( !EnvironmentManager.Theme.SpriteColliders.ContainsKey( intendedSprite ) )
@@ -129,7 +129,8 @@ public class TargetController : MonoBehaviour
         
         GetComponent<SpriteRenderer>().sprite = 
 			intendedSprite;
-		((CircleCollider2D)this.collider2D).radius = ((CircleCollider2D)EnvironmentManager.Theme.SpriteColliders[intendedSprite]).radius;
+		if ( EnvironmentManager.Theme.SpriteColliders.ContainsKey( intendedSprite ) )
+			((CircleCollider2D)this.collider2D).radius = ((CircleCollider2D)EnvironmentManager.Theme.SpriteColliders[intendedSprite]).radius;
         
         // Registration is guarded so re-enabling a pooled target does not add it twice.
         if (!HookTargetManager.IsThisRegistered(this))
