@@ -124,12 +124,12 @@ public class TargetController : MonoBehaviour
 		// the reference collider stored for that sprite, if the theme has one.
 		Sprite intendedSprite = EnvironmentManager.Theme.targetSprites[(int)myType];
 		
-        if ( !EnvironmentManager.Theme.SpriteColliders.ContainsKey( intendedSprite ) )
-			EnvironmentManager.debugText = "Could not find sprite " + intendedSprite.name + " in SpriteColliders";
-        
         GetComponent<SpriteRenderer>().sprite = 
 			intendedSprite;
-		if ( EnvironmentManager.Theme.SpriteColliders.ContainsKey( intendedSprite ) )
+        
+        if ( !EnvironmentManager.Theme.SpriteColliders.ContainsKey( intendedSprite ) )
+			EnvironmentManager.debugText = "Could not find sprite " + intendedSprite.name + " in SpriteColliders";
+		else
 			((CircleCollider2D)this.collider2D).radius = ((CircleCollider2D)EnvironmentManager.Theme.SpriteColliders[intendedSprite]).radius;
         
         // Registration is guarded so re-enabling a pooled target does not add it twice.
