@@ -114,7 +114,7 @@ public class EnvironmentManager : MonoBehaviour {
 	float buttonHeight;
 	int buttonTextureID;
 	float startHeight;
-	int tempInt_1;
+	int savedFontSize;
 	public enum Menu { None, Pause, Options, DevOptions, BonusPoints, AdInterface, DeathSummary, RecConfirm}
 	public int bonusPoints = 1000;
 	public bool recModeEnabled;
@@ -751,7 +751,7 @@ public class EnvironmentManager : MonoBehaviour {
 		buttonTextureID = 0;
 		// The font size is saved and restored so the size set here does not leak into the other
 		// menus that share buttonStyle.
-		tempInt_1 = buttonStyle.fontSize;
+		savedFontSize = buttonStyle.fontSize;
 		buttonStyle.fontSize = (int)(Screen.width/theme.screenWidthToFontSizeRation);
 		if(!settings.useSwipeToPause)
 		{
@@ -764,7 +764,7 @@ public class EnvironmentManager : MonoBehaviour {
 				TogglePause();
 			}
 		}
-		buttonStyle.fontSize = tempInt_1;
+		buttonStyle.fontSize = savedFontSize;
 	}
 	
 	Texture2D MakeTex( int width, int height, Color col )
@@ -869,7 +869,7 @@ public class EnvironmentManager : MonoBehaviour {
 	{
 		buttonWidth = Screen.width * 0.75f;
 
-		tempInt_1 = buttonStyle.fontSize;
+		savedFontSize = buttonStyle.fontSize;
 		// When a button's text line is taller than 12% of the screen height divided by 2.5, the
 		// font is shrunk in proportion so it fits.
 		if((Screen.height*0.12f/2.5f)/buttonStyle.lineHeight < 1)
@@ -949,7 +949,7 @@ public class EnvironmentManager : MonoBehaviour {
 		
 		GUILayout.EndArea();
 
-		buttonStyle.fontSize = tempInt_1;
+		buttonStyle.fontSize = savedFontSize;
 	}
 
 	void DeathSummaryGUI()
