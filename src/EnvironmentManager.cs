@@ -1055,26 +1055,26 @@ public class EnvironmentManager : MonoBehaviour {
 		setMenuButtonTexture(ref buttonTextureID);
 		// The click is tested before the balance, so a tap with too few points still plays the
 		// sound but buys nothing.
-		if(GUILayout.Button("Agility Upgrade \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[5] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
+		if(GUILayout.Button("Agility Upgrade \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.AgilityBoost] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
 		{
 			bonusPoints -= 100;
 			PlayerPrefs.SetInt("BonusPoints", bonusPoints);
-			TargetController.perTypeLimitedSupply[5]++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.AgilityBoost]++;
 		}
 		setMenuButtonTexture(ref buttonTextureID);
-		if(GUILayout.Button("Extra Life \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[3] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
+		if(GUILayout.Button("Extra Life \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.LifeGiver] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
 		{
 			bonusPoints -= 100;
 			PlayerPrefs.SetInt("BonusPoints", bonusPoints);
-			TargetController.perTypeLimitedSupply[3]++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.LifeGiver]++;
 		}
 
 		setMenuButtonTexture(ref buttonTextureID);
-		if(GUILayout.Button("Bomb Disarm \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[4] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
+		if(GUILayout.Button("Bomb Disarm \n [Cost: 100, Spawnable: " + TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.BombDisarm] + "]", instance.buttonStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)).Play(theme.clickSoundClip) && bonusPoints >= 100)
 		{
 			bonusPoints -= 100;
 			PlayerPrefs.SetInt("BonusPoints", bonusPoints);
-			TargetController.perTypeLimitedSupply[4]++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.BombDisarm]++;
 		}
 
 		if(Theme.buttonTextures.Count > 0)
@@ -1220,9 +1220,9 @@ public class EnvironmentManager : MonoBehaviour {
 		// three limited target types.
 		if(!skipped && rewardItemKey == "targets")
 		{
-			TargetController.perTypeLimitedSupply[3] ++;
-			TargetController.perTypeLimitedSupply[4] ++;
-			TargetController.perTypeLimitedSupply[5] ++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.LifeGiver] ++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.BombDisarm] ++;
+			TargetController.perTypeLimitedSupply[(int)TargetController.HookTargetType.AgilityBoost] ++;
 		}
 	}
 
