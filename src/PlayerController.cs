@@ -418,7 +418,6 @@ public class PlayerController : MonoBehaviour
     {
         Vector3 clickPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         clickPos.z = 0;
-        GameObject obj;
         TargetController hookController = HookTargetManager.Instance.GetNearestHookController(clickPos);
 
         if (hookController == null)
@@ -426,9 +425,7 @@ public class PlayerController : MonoBehaviour
             return null;
         }
 
-        obj = hookController.gameObject; 
-
-        return obj;
+        return hookController.gameObject;
     }
 
 	public ArmController armController;
